@@ -330,6 +330,11 @@ namespace ScratchOperatingSoftware
 
         }
 
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
         private void resetCalibrationToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // This reloads the saved file if one exists, discarding unsaved edits in the window.
@@ -340,6 +345,8 @@ namespace ScratchOperatingSoftware
         #region Designer
         protected override void Dispose(bool disposing)
         {
+            // Disposing the grid removes its rows, which must leave SScale.Readings intact.
+            ClearMode = true;
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -522,6 +529,7 @@ namespace ScratchOperatingSoftware
             this.exitToolStripMenuItem.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.X;
             this.exitToolStripMenuItem.Size = new System.Drawing.Size(204, 22);
             this.exitToolStripMenuItem.Text = "E&xit";
+            this.exitToolStripMenuItem.Click += new System.EventHandler(this.exitToolStripMenuItem_Click);
             //
             // Calibrator
             //

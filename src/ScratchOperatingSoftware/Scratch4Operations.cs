@@ -183,6 +183,7 @@ namespace ScratchOperatingSoftware
             // loads to CalculateMhc.
             uint result = DIOH.QC.RRG(Controllers.LoadGenerator, 1);
             double CalcMhc = Scratch4Primitive.CalculateMhc(LowLoad, HighLoad, result);
+            Scratch4Primitive.MHC = CalcMhc;
 
             double MCalculator = LengthTicks / ClockWait_ms;
         }

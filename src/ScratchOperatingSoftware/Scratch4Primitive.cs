@@ -132,7 +132,7 @@ namespace ScratchOperatingSoftware
         /// <returns>Depth in microns from startingReference.</returns>
         public static double GetZDepth()
         {
-            return (SDD.GetScaledTareData()[(int)Sensors.ZDepth]); // both
+            return (SDD.GetScaledTareData()[(int)Sensors.ZPosition]); // both
         }
         public static double GetZNonContact()
         {
@@ -149,11 +149,11 @@ namespace ScratchOperatingSoftware
         }
         public static double GetZDepthVoltage()
         {
-            return (SDD.GetTareData()[(int)Sensors.ZDepth]); // both
+            return (SDD.GetTareData()[(int)Sensors.ZPosition]); // both
         }
         public static double GetZDepthIndex()
         {
-            return (SDD.GetScaledTareData()[(int)Sensors.Index]); // both
+            return (SDD.GetScaledTareData()[(int)Sensors.ZPositionIndex]); // both
         }
 
         /// <summary>
@@ -163,8 +163,8 @@ namespace ScratchOperatingSoftware
         {
             // Each assignment reads a fresh scaled sample, so the tares may come from different
             // instants.
-            Tare[(int)Sensors.ZDepth] = SDD.GetScaledTareData()[(int)Sensors.ZDepth]; // both
-            Tare[(int)Sensors.YLoad] = SDD.GetScaledTareData()[(int)Sensors.YLoad]; //ONLY required for CoF
+            Tare[(int)Sensors.ZPosition] = SDD.GetScaledTareData()[(int)Sensors.ZPosition]; // both
+            Tare[(int)Sensors.XLoad] = SDD.GetScaledTareData()[(int)Sensors.XLoad]; //ONLY required for CoF
             Tare[(int)Sensors.XPosition] = SDD.GetScaledTareData()[(int)Sensors.XPosition];
             Tare[(int)Sensors.ZNonContact] = SDD.GetScaledTareData()[(int)Sensors.ZNonContact];
             Tare[(int)Sensors.ZLoad] = SDD.GetScaledTareData()[(int)Sensors.ZLoad]; // both 
@@ -186,8 +186,8 @@ namespace ScratchOperatingSoftware
         {
             // This tares depth like the others, but the value is only interim. The depth tare is
             // applied when capture ends.
-            Tare[(int)Sensors.ZDepth] = SDD.GetScaledTareData()[(int)Sensors.ZDepth]; //#LP# not really, it's an interim value, the Tare is set at Stop
-            Tare[(int)Sensors.YLoad] = SDD.GetScaledTareData()[(int)Sensors.YLoad]; //ONLY required for CoF
+            Tare[(int)Sensors.ZPosition] = SDD.GetScaledTareData()[(int)Sensors.ZPosition]; //#LP# not really, it's an interim value, the Tare is set at Stop
+            Tare[(int)Sensors.XLoad] = SDD.GetScaledTareData()[(int)Sensors.XLoad]; //ONLY required for CoF
             Tare[(int)Sensors.XPosition] = SDD.GetScaledTareData()[(int)Sensors.XPosition];
             Tare[(int)Sensors.ZLoad] = SDD.GetScaledTareData()[(int)Sensors.ZLoad];
         }
@@ -450,7 +450,7 @@ namespace ScratchOperatingSoftware
         /// <param name="distance">In microns</param>
         /// <param name="velocity">In microns/sec</param>
         /// <param name="AMUFactor">define </param>
-        public static void MoveHeadLeft(double distance, double velocity, double AMUFactor, bool Blocking)
+        public static void MoveHeadLeft(double distance, double velocity, double AMUFactor = 1, bool Blocking = true)
         {
             // Zero and negative distances return before any limit-switch check is added, so no
             // check is left registered for a move that never happens.
@@ -474,7 +474,7 @@ namespace ScratchOperatingSoftware
         /// </summary>
         /// <param name="distance">In microns</param>
         /// <param name="velocity">In microns/sec</param>
-        public static void MoveHeadRight(double distance, double velocity, double AMUFactor, bool Blocking)
+        public static void MoveHeadRight(double distance, double velocity, double AMUFactor = 1, bool Blocking = true)
         {
             if (distance <= 0) return;
             DIOH.AddLimitSwitchCheck(LimitSwitch.HeadRight, "MoveHeadRight()");
