@@ -28,7 +28,7 @@ namespace ScratchOperatingSoftware
         /// Recorded with each captured sample: 1 while the test's motion runs, else 0.
         /// </summary>
         public double TestSignal = 0;
-        public bool Capturing = false;
+        private bool Capturing = false;
         public bool MachineBusy = false;
         public event EventHandler MachineBusyChanged = delegate { };
         public DataIOHandler DIOH;

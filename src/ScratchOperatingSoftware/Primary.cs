@@ -263,7 +263,7 @@ namespace ScratchOperatingSoftware
         private void CalibrateButton_Click(object sender, EventArgs e)
         {
             int Channel = ChannelComboBox.SelectedIndex;
-            new Calibrator(ref SDD, Channel, ControlStructure.ScaleFileName(Channel)).ShowDialog(this);
+            new Calibrator(ref SDD, Channel, ControlStructure.ScaleFileName(Channel)).Show(this);
         }
 
         private void EmergencyHaltButton_Click(object sender, EventArgs e)

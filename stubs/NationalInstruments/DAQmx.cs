@@ -40,8 +40,8 @@ namespace NationalInstruments.DAQmx
         public Task(string name) { }
 
         public AIChannelCollection AIChannels { get { return new AIChannelCollection(this); } }
-        public DIChannelCollection DIChannels { get { return new DIChannelCollection(this); } }
-        public DOChannelCollection DOChannels { get { return new DOChannelCollection(this); } }
+        public DigitalChannelCollection DIChannels { get { return new DigitalChannelCollection(this, "port0"); } }
+        public DigitalChannelCollection DOChannels { get { return new DigitalChannelCollection(this, "port1"); } }
         public DaqStream Stream { get { return new DaqStream(this); } }
 
         /// <summary>
@@ -84,33 +84,23 @@ namespace NationalInstruments.DAQmx
         }
     }
 
-    public class DIChannelCollection
+    /// <summary>
+    /// The digital input (port0) or output (port1) channels of a task.
+    /// </summary>
+    public class DigitalChannelCollection
     {
         private readonly Task Task;
+        private readonly string Port;
 
-        internal DIChannelCollection(Task Task)
+        internal DigitalChannelCollection(Task Task, string Port)
         {
             this.Task = Task;
+            this.Port = Port;
         }
 
         public void CreateChannel(string lines, string nameToAssignChannel, ChannelLineGrouping lineGrouping)
         {
-            Task.Add(lines, "port0");
-        }
-    }
-
-    public class DOChannelCollection
-    {
-        private readonly Task Task;
-
-        internal DOChannelCollection(Task Task)
-        {
-            this.Task = Task;
-        }
-
-        public void CreateChannel(string lines, string nameToAssignChannel, ChannelLineGrouping lineGrouping)
-        {
-            Task.Add(lines, "port1");
+            Task.Add(lines, Port);
         }
     }
 

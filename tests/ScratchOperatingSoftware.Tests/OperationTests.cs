@@ -228,7 +228,8 @@ namespace ScratchOperatingSoftware.Tests
         [Fact]
         public void TestOpsLogsItsRun()
         {
-            Func<int> Runs = () => File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QCControl.log")).Count(l => l.EndsWith("S4O: RunTestOps"));
+            string Log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QCControl.log");
+            Func<int> Runs = () => File.Exists(Log) ? File.ReadAllLines(Log).Count(l => l.EndsWith("S4O: RunTestOps")) : 0;
             int Before = Runs();
             Click("TestOps");
             Assert.True(WaitUntil(() => Runs() == Before + 1, 10));
