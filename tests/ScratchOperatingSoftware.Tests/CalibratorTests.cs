@@ -19,7 +19,8 @@ namespace ScratchOperatingSoftware.Tests
         {
             return OnWindow(() =>
             {
-                Calibrator c = new Calibrator(ref Window.SDD, Channel, ControlStructure.ScaleFileName(Channel));
+                ControlStructure SDD = Window.SDD;
+                Calibrator c = new Calibrator(ref SDD, Channel, ControlStructure.ScaleFileName(Channel));
                 c.Show();
                 return c;
             });

@@ -44,7 +44,7 @@ namespace ScratchOperatingSoftware.Tests
             }) { IsBackground = true };
             UiThread.SetApartmentState(ApartmentState.STA);
             UiThread.Start();
-            Shown.WaitOne();
+            if (!Shown.WaitOne(60000)) throw new TimeoutException("The main window did not open.");
         }
 
         public static T OnWindow<T>(Func<T> Action)

@@ -58,6 +58,8 @@ namespace ScratchOperatingSoftware.Tests
         [Fact]
         public void LoadLimitTripsInItsOrientationOnlyWhileChecking()
         {
+            // Only this limit counts here: clear those that operations left behind.
+            Array.Clear(Window.SDD.LoadLimits, 0, ControlStructure.ChannelCount);
             // The head's position input holds still while nothing moves.
             double Reading = Window.SDD.GetScaledTareData()[(int)Sensors.XPosition];
             Action<double, BumpOrientation, bool> Expect = (Limit, Orientation, Trips) =>
