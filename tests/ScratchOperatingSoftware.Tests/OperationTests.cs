@@ -229,7 +229,13 @@ namespace ScratchOperatingSoftware.Tests
         public void TestOpsLogsItsRun()
         {
             string Log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QCControl.log");
-            Func<int> Runs = () => File.Exists(Log) ? File.ReadAllLines(Log).Count(l => l.EndsWith("S4O: RunTestOps")) : 0;
+            // Read beside the program's own writes, as a viewer of the log would.
+            Func<int> Runs = () =>
+            {
+                if (!File.Exists(Log)) return 0;
+                using (StreamReader r = new StreamReader(new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return r.ReadToEnd().Split('\n').Count(l => l.TrimEnd().EndsWith("S4O: RunTestOps"));
+            };
             int Before = Runs();
             Click("TestOps");
             Assert.True(WaitUntil(() => Runs() == Before + 1, 10));
