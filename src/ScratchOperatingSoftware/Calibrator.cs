@@ -66,8 +66,11 @@ namespace ScratchOperatingSoftware
             ReadingsGrid.Columns[0].Name = "Value";
             ReadingsGrid.Columns[1].Name = "Reading";
 
-            //Bind the Grid to events to allow editing of fields.
+            //Bind the Grid to events to allow editing of fields. Reset Calibration runs this
+            //again, so each handler is unbound first to stay bound once.
+            ReadingsGrid.RowsRemoved -= ReadingsGrid_RowsRemoved;
             ReadingsGrid.RowsRemoved += ReadingsGrid_RowsRemoved;
+            ReadingsGrid.CellEndEdit -= ReadingsGrid_CellEndEdit;
             ReadingsGrid.CellEndEdit += ReadingsGrid_CellEndEdit;
 
             //Set the number of columns and create headers for the scale grid.
@@ -103,8 +106,11 @@ namespace ScratchOperatingSoftware
             }
             else
             {
-                //Create a scale.
+                //Create a scale, and empty the grids of any readings shown before.
                 SScale = new SensorScale();
+                CreateScaleButton.Enabled = false;
+                UpdateReadingsGrid();
+                UpdateScaleGrid();
             }
 
             // Both fields start at "0" so they hold a parseable number before any Leave check
@@ -112,9 +118,12 @@ namespace ScratchOperatingSoftware
             ReadingTextBox.Text = "0";
             ValueTextBox.Text = "0";
 
+            KeyPress -= Calibrator_KeyPress;
             KeyPress += Calibrator_KeyPress;
 
+            ReadingTextBox.Leave -= new EventHandler(ReadingTextBox_Leave);
             ReadingTextBox.Leave += new EventHandler(ReadingTextBox_Leave);
+            ValueTextBox.Leave -= new EventHandler(ValueTextBox_Leave);
             ValueTextBox.Leave += new EventHandler(ValueTextBox_Leave);
         }
 
@@ -294,6 +303,8 @@ namespace ScratchOperatingSoftware
             catch (Exception ee)
             {
                 DebugConsole.WriteLine(ee.ToString());
+                TakeSampleButton.Enabled = true;
+                Cursor.Current = Cursors.Default;
                 MessageBox.Show(ee.ToString());
             }
         }

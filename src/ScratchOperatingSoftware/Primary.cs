@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace ScratchOperatingSoftware
@@ -211,8 +212,17 @@ namespace ScratchOperatingSoftware
 
         private void FindMHCButton_Click(object sender, EventArgs e)
         {
-            // FindMHC answers at once with the value of the run before; this run's value shows next time.
-            Run(() => MhcResultLabel.Text = "MHC: " + Operations.FindMHC(Number(StartLoadTextBox), Number(EndLoadTextBox), Number(VelocityTextBox), Number(LengthTextBox)));
+            // FindMHC answers when its run ends, so it is waited for off the window's thread, which
+            // stays free for Emergency Halt, and this run's value shows then.
+            Run(() =>
+            {
+                double StartLoad = Number(StartLoadTextBox), EndLoad = Number(EndLoadTextBox), Velocity = Number(VelocityTextBox), Length = Number(LengthTextBox);
+                new Thread(() =>
+                {
+                    double Mhc = Operations.FindMHC(StartLoad, EndLoad, Velocity, Length);
+                    BeginInvoke((MethodInvoker)(() => MhcResultLabel.Text = "MHC: " + Mhc));
+                }) { IsBackground = true }.Start();
+            });
         }
 
         private void ZeroLoadGeneratorButton_Click(object sender, EventArgs e)

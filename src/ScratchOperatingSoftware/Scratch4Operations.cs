@@ -32,8 +32,9 @@ namespace ScratchOperatingSoftware
             Thread threadHandler = new Thread(FindMHCHandler);
             threadHandler.Start(new ThreadParams { Data = new double[4] { StartLoad, EndLoad, Velocity, Length } });
 
-            // The worker thread starts and this returns the current Scratch4Primitive.MHC straight
-            // away, so the value can come from an earlier run.
+            // This waits for the worker thread, so it returns the Scratch4Primitive.MHC that the
+            // run measured.
+            threadHandler.Join();
             return Scratch4Primitive.MHC;
         }
 
@@ -185,6 +186,14 @@ namespace ScratchOperatingSoftware
             double CalcMhc = Scratch4Primitive.CalculateMhc(LowLoad, HighLoad, result);
             Scratch4Primitive.MHC = CalcMhc;
 
+            // The generator is unloaded back to its zero and the machine freed.
+            Scratch4Primitive.ResetLoadLimit(Sensors.ZLoad);
+            Scratch4Primitive.OpenAirSolenoid();
+            Scratch4Primitive.ZeroLoadGeneratorReturnToZero();
+            Scratch4Primitive.CloseAirSolenoid();
+            Scratch4Primitive.ClearLimitSwitches();
+            Scratch4Primitive.ClearEmergencyHalt();
+
             double MCalculator = LengthTicks / ClockWait_ms;
         }
 
@@ -239,6 +248,7 @@ namespace ScratchOperatingSoftware
                 Scratch4Primitive.OpenAirSolenoid();
                 Thread.Sleep(250);
                 Application.Exit();
+                return;
             }
 
             Scratch4Primitive.ClearEmergencyHalt();
@@ -321,6 +331,7 @@ namespace ScratchOperatingSoftware
                     Scratch4Primitive.OpenAirSolenoid();
                     Thread.Sleep(250);
                     Application.Exit();
+                    return;
                 }
 
                 double ZLoadTare = Scratch4Primitive.GetZLoad();
@@ -683,10 +694,9 @@ namespace ScratchOperatingSoftware
 
             TP.control = primaryControl;
             double profileOffset = 30.6197;
-            // The key test uses the key string's Contains, so a configured key that is a substring
-            // of "non-contact-profile-offset" also passes. The value is then read by the full
-            // name, and a failed parse sets profileOffset to 0.
-            if(ConfigurationSettings.AppSettings.AllKeys.Any("non-contact-profile-offset".Contains))
+            // The offset is read where the key is configured; a failed parse sets profileOffset
+            // to 0.
+            if(ConfigurationSettings.AppSettings.AllKeys.Contains("non-contact-profile-offset"))
             {
                 double.TryParse(ConfigurationSettings.AppSettings["non-contact-profile-offset"], out profileOffset);
             }
@@ -834,6 +844,7 @@ namespace ScratchOperatingSoftware
                     Scratch4Primitive.OpenAirSolenoid();
                     Thread.Sleep(250);
                     Application.Exit();
+                    return;
                 }
 
                 /*
@@ -1166,6 +1177,7 @@ namespace ScratchOperatingSoftware
                     Scratch4Primitive.OpenAirSolenoid();
                     Thread.Sleep(250);
                     Application.Exit();
+                    return;
                 }
 
                 DebugConsole.WriteLine("Zero Load Generator");
@@ -1306,6 +1318,7 @@ namespace ScratchOperatingSoftware
                     Scratch4Primitive.OpenAirSolenoid();
                     Thread.Sleep(250);
                     Application.Exit();
+                    return;
                 }
 
                 /*

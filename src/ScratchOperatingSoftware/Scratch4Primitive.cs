@@ -24,7 +24,7 @@ namespace ScratchOperatingSoftware
         //#MC#
         public static double DmuFactorLoad = 820.0;
         public static double MHC = 0.0; //Generator loading function (microns per 3.5 volts)
-        public static int LastMotionTime = 0;
+        public static int LastMotionTime = 12000;
         //#MC#
         public static double LateralCountsPerRev = 16000.0;
         //#MC#
@@ -551,10 +551,10 @@ namespace ScratchOperatingSoftware
         //#MC#
         public static uint CalculateMhc(double StartLoad, double TargetLoad, double DMU)
         {
-            // This inverts the formula above to get counts per (load × 3.5). For example, a DMU of
-            // 3500 over a load change of 100 gives 10. It divides by zero when the start and
-            // target loads are equal.
-            return (uint)(DMU / (((TargetLoad - StartLoad) * 3.5)));
+            // This inverts the formula above to get counts per (load × 3.5), made positive. For
+            // example, a DMU of 3500 over a load change of 100 gives 10. It divides by zero when
+            // the start and target loads are equal.
+            return (uint)Math.Abs(DMU / (((TargetLoad - StartLoad) * 3.5)));
         }
 
         //#MC# machine functions and consant in use? :-o        

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ScratchOperatingSoftware;
@@ -111,6 +112,21 @@ namespace ScratchOperatingSoftware.Tests
             Assert.Equal(0, Rows(c, "ReadingsGrid"));
             Menu(c, "resetCalibrationToolStripMenuItem");
             Assert.Equal(Saved, c.SScale.Readings.Count);
+            // After a reset, deleting a row drops that one reading.
+            for (int i = 0; i < 2; i++)
+            {
+                Click(c, "TakeSampleButton");
+                OnWindow(() => Find(c, "ValueTextBox").Text = i.ToString());
+                Click(c, "AddReadingButton");
+            }
+            OnWindow(() => ((DataGridView)Find(c, "ReadingsGrid")).Rows.RemoveAt(0));
+            Assert.Equal(Saved + 1, c.SScale.Readings.Count);
+            // With no saved scale, a reset empties the window.
+            File.Delete(Window.SDD.OriginalWorkingDirectory + ControlStructure.ScaleFileName(Channel));
+            Menu(c, "resetCalibrationToolStripMenuItem");
+            Assert.Empty(c.SScale.Readings);
+            Assert.Equal(0, Rows(c, "ReadingsGrid"));
+            Assert.False(OnWindow(() => Find(c, "CreateScaleButton").Enabled));
             Menu(c, "exitToolStripMenuItem");
             Assert.True(c.IsDisposed);
             c = Open();

@@ -127,25 +127,18 @@ namespace ScratchOperatingSoftware.Tests
         }
 
         [Fact]
-        public void FindMHCShowsTheEarlierRunsResultNextTime()
+        public void FindMHCShowsTheMeasuredValueAndUnloads()
         {
             Type("StartLoad", "1");
             Type("EndLoad", "3");
-            double Earlier = Scratch4Primitive.MHC;
+            OnWindow(() => Find(Window, "MhcResultLabel").Text = "");
             Click("FindMHC");
-            Assert.Equal("MHC: " + Earlier, Shown("MhcResult"));
-            Assert.True(WaitUntil(() => Scratch4Primitive.MHC != Earlier, 60));
-            double Found = Scratch4Primitive.MHC;
+            Assert.True(WaitUntil(() => Shown("MhcResult") != "", 60), "Find MHC did not answer");
             // Counts travelled over the load change times 3.5.
-            Assert.InRange(Found, 1000, 10000);
-            FreeTheMachine();
-            RunToCompletion("ZeroLoadGenerator", 30);
-            Click("FindMHC");
-            Assert.Equal("MHC: " + Found, Shown("MhcResult"));
-            Assert.True(WaitUntil(() => Window.SDD.GetTareData()[(int)Sensors.ZLoad] > 2.9, 60));
-            Thread.Sleep(500);
-            FreeTheMachine();
-            RunToCompletion("ZeroLoadGenerator", 30);
+            Assert.InRange(double.Parse(Shown("MhcResult").Substring(5)), 1000, 10000);
+            Assert.Equal("MHC: " + Scratch4Primitive.MHC, Shown("MhcResult"));
+            Assert.True(WaitUntil(() => !Window.SDD.MachineBusy, 5));
+            Assert.True(Window.SDD.GetTareData()[(int)Sensors.ZLoad] < 0.1);
         }
 
         [Fact]
