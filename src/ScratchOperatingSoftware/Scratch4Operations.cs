@@ -261,7 +261,7 @@ namespace ScratchOperatingSoftware
             // The lateral data channel is mocked, so the stage moves while no real lateral load is
             // recorded.
             DIOH.MockLateralDataChannel = true;
-            DIOH.StartLateralMotion(Scratch4Primitive.Tare[2], (int)Length, (int)Velocity);
+            DIOH.StartLateralMotion(Scratch4Primitive.Tare[(int)Sensors.XPosition], (int)Length, (int)Velocity);
 
             ScratchZIndex = (int)Scratch4Primitive.GetZDepthIndex();
 
@@ -359,16 +359,16 @@ namespace ScratchOperatingSoftware
                     int SteadyHz = (int)(8333.33/ (Hz*2.0)); 
 
                     string[] cmds = new string[] {
-                       $"@{16} 8 ",                       //# Tell Load Generator to Ignore serial command. Controlled by E<gX>X
-                       $"@{16} 9 ",                       //# Tell Load Generator to accept auto commands (Tests like switching tests).
-                       $"@{16} 165 10 ",                   //# Parameter 165 process or share bits. 10 Change to Run mode 1,2 and 3 work, 4 does nothing, 
-                       $"@{16} 154 10 1 ",                 //# output bits process or share. 10/1 for both lines.  
+                       $"@{(int)Controllers.HeadXMotion} 8 ",                       //# Tell Load Generator to Ignore serial command. Controlled by E<gX>X
+                       $"@{(int)Controllers.HeadXMotion} 9 ",                       //# Tell Load Generator to accept auto commands (Tests like switching tests).
+                       $"@{(int)Controllers.HeadXMotion} 165 10 ",                   //# Parameter 165 process or share bits. 10 Change to Run mode 1,2 and 3 work, 4 does nothing, 
+                       $"@{(int)Controllers.HeadXMotion} 154 10 1 ",                 //# output bits process or share. 10/1 for both lines.  
  
-                       $"@{16} 177 {TravelDistance} 104 {SteadyHz} 0 0 ",  //# Start Pos 
-                       $"@{16} 177 -{TravelDistance} 104 {SteadyHz} 0 0 ", //# Not relevant.   
-                       $"@{16} 165 1290 ",                 //# Tell Load Generator process EXD commands.  Run Mode 10. EXT ignored, HIM and LIM are acknowledged. 129 for other Mode
-                       $"@{16} 162 4 4 6 ",                //#  clear EMG,Reset EMG and Go home for both Motors
-                       $"@{16} 128 ",                      //# Run Program Load from Programming memory first postion
+                       $"@{(int)Controllers.HeadXMotion} 177 {TravelDistance} 104 {SteadyHz} 0 0 ",  //# Start Pos 
+                       $"@{(int)Controllers.HeadXMotion} 177 -{TravelDistance} 104 {SteadyHz} 0 0 ", //# Not relevant.   
+                       $"@{(int)Controllers.HeadXMotion} 165 1290 ",                 //# Tell Load Generator process EXD commands.  Run Mode 10. EXT ignored, HIM and LIM are acknowledged. 129 for other Mode
+                       $"@{(int)Controllers.HeadXMotion} 162 4 4 6 ",                //#  clear EMG,Reset EMG and Go home for both Motors
+                       $"@{(int)Controllers.HeadXMotion} 128 ",                      //# Run Program Load from Programming memory first postion
                     };
 
                     // Each program line is sent without waiting for a reply, and the 150 ms gap
@@ -432,7 +432,7 @@ namespace ScratchOperatingSoftware
                                 WearIterationsUpdated(WearIterationsComplete);
 
 
-                                string cmdCS1 = $"@{16} 10\r";
+                                string cmdCS1 = $"@{(int)Controllers.HeadXMotion} 10\r";
                                 DebugConsole.WriteLine("\t\tRun Test: " + cmdCS1 + "\n");
                                 SDD.TestSignal = 1;
                                 // The reply timeout is the whole test duration, Repetitions / Hz
@@ -625,9 +625,9 @@ namespace ScratchOperatingSoftware
                 DebugConsole.WriteLine("Profile offset: " + NominalTravelMM);
                 Scratch4Primitive.MoveHeadRight(NominalTravelMM, 20);
                 Thread.Sleep(25);
-                // Tare index 4 is taken after the move to the profile start, so the profile is
-                // zeroed at the sensor's own start position.
-                Scratch4Primitive.SetTareValues(4);//X-offset include!
+                // The non-contact tare is taken after the move to the profile start, so the
+                // profile is zeroed at the sensor's own start position.
+                Scratch4Primitive.SetTareValues((int)Sensors.ZNonContact);//X-offset include!
                 Thread.Sleep(20);
                 Scratch4Primitive.ClearQcComMessages();
                 Scratch4Primitive.StartDepthDataCapture();
@@ -640,7 +640,7 @@ namespace ScratchOperatingSoftware
                 DebugConsole.WriteLine("Length " + (samplingLength + leadIn)  + " V " + ProfileVelocity);
                 Scratch4Primitive.MoveHeadRight(samplingLength + leadIn, ProfileVelocity);
 
-                Scratch4Primitive.EndDepthDataCapture("PROFILE", Scratch4Primitive.Tare[4]);
+                Scratch4Primitive.EndDepthDataCapture("PROFILE", Scratch4Primitive.Tare[(int)Sensors.ZNonContact]);
 
                 /*
                  * Return to home.
@@ -792,10 +792,10 @@ namespace ScratchOperatingSoftware
                     // the same track the stylus will scratch.
                     Scratch4Primitive.MoveHeadRight(profileLengthOffset, 20);
                     Thread.Sleep(25);
-                    Scratch4Primitive.SetTareValues(4);//X-offset include!
-                    Scratch4Primitive.SetTareValues(2);
-                    Console.WriteLine("PRE ZNCPOS TARE: " + Scratch4Primitive.Tare[4]);
-                    Console.WriteLine("PRE XPOS TARE: " + Scratch4Primitive.Tare[2]);
+                    Scratch4Primitive.SetTareValues((int)Sensors.ZNonContact);//X-offset include!
+                    Scratch4Primitive.SetTareValues((int)Sensors.XPosition);
+                    Console.WriteLine("PRE ZNCPOS TARE: " + Scratch4Primitive.Tare[(int)Sensors.ZNonContact]);
+                    Console.WriteLine("PRE XPOS TARE: " + Scratch4Primitive.Tare[(int)Sensors.XPosition]);
                     Thread.Sleep(20);
                     Scratch4Primitive.ClearQcComMessages();
                     Scratch4Primitive.StartDepthDataCapture();
@@ -803,7 +803,7 @@ namespace ScratchOperatingSoftware
                     //RECORD P1
                     Scratch4Primitive.MoveHeadRight(Length + leadIn, nominalProfileControlVelocity);
 
-                    Scratch4Primitive.EndDepthDataCapture("PRE-TEST-PROFILE", Scratch4Primitive.Tare[4]);
+                    Scratch4Primitive.EndDepthDataCapture("PRE-TEST-PROFILE", Scratch4Primitive.Tare[(int)Sensors.ZNonContact]);
 
                     // The head moves back by the offset plus the profiled span, which returns it
                     // to the scratch start.
@@ -906,11 +906,11 @@ namespace ScratchOperatingSoftware
 
                     DebugConsole.WriteLine("Fire Scratch Commands");
 
-                    string cmdMove = $"@{16} " + Scratch4Primitive.MoveHeadCommand(Length + leadIn, Velocity);
+                    string cmdMove = $"@{(int)Controllers.HeadXMotion} " + Scratch4Primitive.MoveHeadCommand(Length + leadIn, Velocity);
                     // The load ramp runs over the scratch length only; the head move also covers
                     // the lead-in. The load packet is sent first and the move follows after
                     // LengthTicks.
-                    string cmdLoad = $"@{17} " + Scratch4Primitive.IncreaseGeneratorLoad(FirstLoadNewtons, SecondLoadNewtons, Math.Abs(Length), Velocity, MHC);
+                    string cmdLoad = $"@{(int)Controllers.LoadGenerator} " + Scratch4Primitive.IncreaseGeneratorLoad(FirstLoadNewtons, SecondLoadNewtons, Math.Abs(Length), Velocity, MHC);
 
                     DebugConsole.WriteLine(cmdMove);
                     DebugConsole.WriteLine(cmdLoad);
@@ -972,10 +972,10 @@ namespace ScratchOperatingSoftware
                     Scratch4Primitive.SetMachineBusy(true);
                     Scratch4Primitive.MoveHeadRight(profileLengthOffset, 10);
                     Thread.Sleep(25);
-                    Scratch4Primitive.SetTareValues(4);//X-offset include!
-                    Scratch4Primitive.SetTareValues(2);
-                    Console.WriteLine("POST ZNCPOS TARE: " + Scratch4Primitive.Tare[4]);
-                    Console.WriteLine("POST XPOS TARE: " + Scratch4Primitive.Tare[2]);
+                    Scratch4Primitive.SetTareValues((int)Sensors.ZNonContact);//X-offset include!
+                    Scratch4Primitive.SetTareValues((int)Sensors.XPosition);
+                    Console.WriteLine("POST ZNCPOS TARE: " + Scratch4Primitive.Tare[(int)Sensors.ZNonContact]);
+                    Console.WriteLine("POST XPOS TARE: " + Scratch4Primitive.Tare[(int)Sensors.XPosition]);
                     Thread.Sleep(20);
                     Scratch4Primitive.ClearQcComMessages();
                     Scratch4Primitive.StartDepthDataCapture();
@@ -987,7 +987,7 @@ namespace ScratchOperatingSoftware
                     //RECORD P1
                     Scratch4Primitive.MoveHeadRight(Length, nominalProfileControlVelocity);
 
-                    Scratch4Primitive.EndDepthDataCapture("POST-TEST-PROFILE", Scratch4Primitive.Tare[4]);
+                    Scratch4Primitive.EndDepthDataCapture("POST-TEST-PROFILE", Scratch4Primitive.Tare[(int)Sensors.ZNonContact]);
 
                     Scratch4Primitive.MoveHeadLeft(profileLengthOffset + Length, 20);
                     Scratch4Primitive.ClearLimitSwitches();
@@ -1076,7 +1076,7 @@ namespace ScratchOperatingSoftware
                 DIOH.SetCheckLoadLimit(true, "RunTargetDepthTestHandler");
                 Thread.Sleep(20);
 
-                DebugConsole.WriteLine("Current Depth: " + Scratch4Primitive.GetZDepth() + " (" + SDD.GetScaledTareData()[3] + ")");
+                DebugConsole.WriteLine("Current Depth: " + Scratch4Primitive.GetZDepth() + " (" + SDD.GetScaledTareData()[(int)Sensors.ZPosition] + ")");
                 // The test refuses to start unless the depth reads near zero after the sensors
                 // have been re-zeroed; the throw goes to the catch and finally.
                 if(Scratch4Primitive.GetZDepth() > 10)
