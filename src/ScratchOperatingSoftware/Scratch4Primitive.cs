@@ -568,7 +568,7 @@ namespace ScratchOperatingSoftware
             // ScratchTime in seconds times 8333 is sent as the velocity field. For example, 10 mm
             // at 1 mm/s gives 83330, and ACCEL would be 39680 but is not used in the command.
             int GMU_SECONDS = (int)Math.Floor((ScratchTime * (8333.0)));                               //  DMU_ / Time
-            int ACCEL = (int)Math.Floor((double)GMU_SECONDS / 2.1);
+            int ACCEL = (int)Math.Floor(GMU_SECONDS / 2.1);
 
             string command = "";
 
@@ -921,11 +921,11 @@ namespace ScratchOperatingSoftware
             // Velocity is scaled from the rate by fixed constants. With DmuFactor 820, DMU is
             // 820000, and rate 1 gives VMU = floor(820000 / 7731428.57 × 3221226) = 341642, with
             // AMU 170821.
-            int VMU = (int)Math.Floor(((double)DMU * (double)rate) / 7.73142857E6 * 3.221226E6);
+            int VMU = (int)Math.Floor(((double)DMU * rate) / 7.73142857E6 * 3.221226E6);
 
             DebugConsole.WriteLine("Find Generator High by Rate: DMU: " + DMU.ToString() + " VMU: " + VMU.ToString());
 
-            int AMU = (int)Math.Floor((double)VMU / 2.0);
+            int AMU = (int)Math.Floor(VMU / 2.0);
 
             // LastMotionTime also sets the timeout MoveGenerator passes to
             // WaitUntilCommandComplete, which here is 12000 × 1.2 + 400 = 14800 ms.
@@ -988,8 +988,8 @@ namespace ScratchOperatingSoftware
             DIOH.AddLimitSwitchCheck(LimitSwitch.GeneratorLow, "ZeroLoadGeneratorPositionByRate");
 
             int DMU = (int)(DmuFactor * 1000);
-            int VMU = (int)(Math.Floor((double)DMU * (double)rate / 7.73142857E6 * 3.221226E6));
-            int AMU = (int)Math.Floor((double)VMU / 2.0);
+            int VMU = (int)(Math.Floor((double)DMU * rate / 7.73142857E6 * 3.221226E6));
+            int AMU = (int)Math.Floor(VMU / 2.0);
 
             Console.WriteLine("Start ZLGPbR");
             MoveGenerator(0, VMU, AMU, true);
@@ -1012,7 +1012,7 @@ namespace ScratchOperatingSoftware
             DIOH.ZOrientation = BumpOrientation.Low;
             if (TargetZLoad.HasValue)
             {
-                SetLoadLimit(Sensors.ZLoad, (double)TargetZLoad.Value, BumpOrientation.Low);
+                SetLoadLimit(Sensors.ZLoad, TargetZLoad.Value, BumpOrientation.Low);
             }
 
             DIOH.AddLimitSwitchCheck(LimitSwitch.GeneratorLow, "MoveGeneratorLow");
@@ -1219,7 +1219,7 @@ namespace ScratchOperatingSoftware
 
             try
             {
-                aMu = (int)Math.Floor((double)VMU / 2.0);
+                aMu = (int)Math.Floor(VMU / 2.0);
             }
             catch
             {
