@@ -1040,7 +1040,6 @@ namespace ScratchOperatingSoftware
         {
             DebugConsole.WriteLine(" S4O: RunTestOps: ");
             DIOH.QC.LogMessage(" S4O: RunTestOps");
-            ThreadParams p = (ThreadParams)t;
         }
 
 
@@ -1451,7 +1450,6 @@ namespace ScratchOperatingSoftware
                  */
 
                 Scratch4Primitive.SetMachineBusy(true);
-                ThreadParams p = (ThreadParams)t;
 
                 Thread.Sleep(1000);
                 Scratch4Primitive.OpenAirSolenoid();
@@ -1569,7 +1567,6 @@ namespace ScratchOperatingSoftware
                 Scratch4Primitive.SetMachineBusy(true);
 
 
-                ThreadParams p = (ThreadParams)t;
                 Scratch4Primitive.RestartController(Controllers.HeadXMotion);
                 Thread.Sleep(50);
                 Scratch4Primitive.RestartController(Controllers.LoadGenerator);

@@ -541,10 +541,8 @@ namespace ScratchOperatingSoftware
         //#MC#
         public static uint PreCalculateGeneratorLoad(double StartLoad, double TargetLoad, double ScratchDistance, double ScratchVelocity, double MHC)
         {
-            double ScratchTime = ScratchDistance / ScratchVelocity;
             // This gives the generator count distance as load change × 3.5 × MHC, made positive.
-            // For example, start 0, target 100 and MHC 10 gives 3500. ScratchTime is computed here
-            // but not used in the result.
+            // For example, start 0, target 100 and MHC 10 gives 3500.
             return (uint)(Math.Abs((int)(((TargetLoad - StartLoad) * 3.5) * MHC)));
         }
 
@@ -566,9 +564,8 @@ namespace ScratchOperatingSoftware
             // negative count before polarity is applied.
             int DMU = (int)((TargetLoad - StartLoad) * 3.5 * MHC);                                      // dist in mm to go from firt voltage to second
             // ScratchTime in seconds times 8333 is sent as the velocity field. For example, 10 mm
-            // at 1 mm/s gives 83330, and ACCEL would be 39680 but is not used in the command.
+            // at 1 mm/s gives 83330.
             int GMU_SECONDS = (int)Math.Floor((ScratchTime * (8333.0)));                               //  DMU_ / Time
-            int ACCEL = (int)Math.Floor(GMU_SECONDS / 2.1);
 
             string command = "";
 
