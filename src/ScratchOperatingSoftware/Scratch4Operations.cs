@@ -353,10 +353,10 @@ namespace ScratchOperatingSoftware
                     // The stroke length is converted to head motor units before it is formatted
                     // into the reciprocation program commands below.
                     int TravelDistance = Scratch4Primitive.CalculateHeadDistanceMU(Length); 
-                    // SteadyHz is a period count, not a frequency: one full back-and-forth cycle
-                    // at Hz is split into two strokes. For example, Hz = 2 gives 8333.33 / 4 =
-                    // 2083.
-                    int SteadyHz = (int)(8333.33/ (Hz*2.0)); 
+                    // StrokeTicks is the time of one stroke in controller ticks, 8333.33 a second:
+                    // one full back-and-forth cycle at Hz is split into two strokes. For example,
+                    // Hz = 2 gives 8333.33 / 4 = 2083.
+                    int StrokeTicks = (int)(8333.33/ (Hz*2.0)); 
 
                     string[] cmds = new string[] {
                        $"@{(int)Controllers.HeadXMotion} 8 ",                       //# Tell Load Generator to Ignore serial command. Controlled by E<gX>X
@@ -364,8 +364,8 @@ namespace ScratchOperatingSoftware
                        $"@{(int)Controllers.HeadXMotion} 165 10 ",                   //# Parameter 165 process or share bits. 10 Change to Run mode 1,2 and 3 work, 4 does nothing, 
                        $"@{(int)Controllers.HeadXMotion} 154 10 1 ",                 //# output bits process or share. 10/1 for both lines.  
  
-                       $"@{(int)Controllers.HeadXMotion} 177 {TravelDistance} 104 {SteadyHz} 0 0 ",  //# Start Pos 
-                       $"@{(int)Controllers.HeadXMotion} 177 -{TravelDistance} 104 {SteadyHz} 0 0 ", //# Not relevant.   
+                       $"@{(int)Controllers.HeadXMotion} 177 {TravelDistance} 104 {StrokeTicks} 0 0 ",  //# Start Pos 
+                       $"@{(int)Controllers.HeadXMotion} 177 -{TravelDistance} 104 {StrokeTicks} 0 0 ", //# Not relevant.   
                        $"@{(int)Controllers.HeadXMotion} 165 1290 ",                 //# Tell Load Generator process EXD commands.  Run Mode 10. EXT ignored, HIM and LIM are acknowledged. 129 for other Mode
                        $"@{(int)Controllers.HeadXMotion} 162 4 4 6 ",                //#  clear EMG,Reset EMG and Go home for both Motors
                        $"@{(int)Controllers.HeadXMotion} 128 ",                      //# Run Program Load from Programming memory first postion
